@@ -23,7 +23,7 @@ namespace NgBook.Web
 			this.ap = new ApplicationParam(typeof(Replay));
 			if (!base.CheckAdminLogin())
 			{
-				Response.Redirect("/index." + this.ap.ExtendFileName + "?op=login", true);
+				Response.Redirect("/Index." + this.ap.ExtendFileName + "?op=login", true);
 				Response.End();
 			}
 			int bookid = NGRequest.GetInt("bid", 0);
