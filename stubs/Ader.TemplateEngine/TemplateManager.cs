@@ -61,20 +61,18 @@ namespace Ader.TemplateEngine
 		private static List<Node> Parse(string text, MatchCollection matches, ref int index, ref int position, string until)
 		{
 			List<Node> list = new List<Node>();
-			List<Node> current = list;
-			Node ifNode = null;
 			while (index < matches.Count)
 			{
 				Match m = matches[index++];
-				current.Add(new Node { Text = text.Substring(position, m.Index - position) });
+				list.Add(new Node { Text = text.Substring(position, m.Index - position) });
 				position = m.Index + m.Length;
 				if (m.Groups["expr"].Success)
 				{
-					current.Add(new Node { Expression = m.Groups["expr"].Value });
+					list.Add(new Node { Expression = m.Groups["expr"].Value });
 				}
 				else if (m.Groups["coll"].Success)
 				{
-					current.Add(new Node { Collection = m.Groups["coll"].Value, Variable = m.Groups["var"].Value, Body = Parse(text, matches, ref index, ref position, "</ad:foreach>") });
+					list.Add(new Node { Collection = m.Groups["coll"].Value, Variable = m.Groups["var"].Value, Body = Parse(text, matches, ref index, ref position, "</ad:foreach>") });
 				}
 				else if (m.Groups["test"].Success)
 				{
@@ -87,11 +85,11 @@ namespace Ader.TemplateEngine
 						node.Else = node.Body.GetRange(split + 1, node.Body.Count - split - 1);
 						node.Body.RemoveRange(split, node.Body.Count - split);
 					}
-					current.Add(node);
+					list.Add(node);
 				}
 				else if (m.Value.StartsWith("<ad:else"))
 				{
-					current.Add(new Node { IsElse = true });
+					list.Add(new Node { IsElse = true });
 				}
 				else if (m.Value == until)
 				{
