@@ -23,6 +23,8 @@ namespace NgBook.Web
 
 		private TemplateManager tm = null;
 
+		private string adminPassword = ApplicationConfiguration.GetSetting("AdminPassword", "admin");
+
 		protected void Page_Load(object sender, EventArgs e)
 		{
 			this.ap = new ApplicationParam(typeof(Example));
@@ -31,7 +33,7 @@ namespace NgBook.Web
 			Admin admin = new Admin();
 			admin.ThemeForld = "0";
 			admin.UserName = "ngadmin";
-			admin.UserPassword = MD5.EnMD5("admin");
+			admin.UserPassword = MD5.EnMD5(this.adminPassword);
 			Exception ex;
 			try
 			{
@@ -51,7 +53,7 @@ namespace NgBook.Web
 			int id = 0;
 			try
 			{
-				id = Convert.ToInt32(this.adminProcess.Insert("ngadmin", MD5.EnMD5("admin"), "0"));
+				id = Convert.ToInt32(this.adminProcess.Insert("ngadmin", MD5.EnMD5(this.adminPassword), "0"));
 			}
 			catch (Exception ex3)
 			{
@@ -66,7 +68,7 @@ namespace NgBook.Web
 			LocalTransaction tran = new LocalTransaction(DBConfig.ConnNameForNgBook);
 			try
 			{
-				this.adminProcess.Insert(tran, "admin", MD5.EnMD5("admin"), "0");
+				this.adminProcess.Insert(tran, "admin", MD5.EnMD5(this.adminPassword), "0");
 				this.bookProcess.Insert(tran, "gg", "12121212", "122121", "221121", "121212", "121221", "ddd", DateTime.Now, 1, false);
 				tran.Commit();
 			}
@@ -83,7 +85,7 @@ namespace NgBook.Web
 			tran = new LocalTransaction(DBConfig.ConnNameForNgBook);
 			try
 			{
-				this.adminProcess.Insert(tran, "admin", MD5.EnMD5("admin"), "0");
+				this.adminProcess.Insert(tran, "admin", MD5.EnMD5(this.adminPassword), "0");
 				this.bookProcess.Insert(tran, "gg", "12121212", "122121", "221121", "121212", "ddd", "121221", DateTime.Now, 1, false);
 				throw new Exception("添加了一个错误");
 			}

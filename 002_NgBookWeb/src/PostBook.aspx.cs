@@ -85,7 +85,7 @@ namespace NgBook.Web
 						{
 							message = "";
 							Book newBook = new Book();
-							newBook.Content = Utils.HtmlDecode(content).Replace("\n", "<br/>");
+							newBook.Content = Utils.HtmlEncode(Utils.HtmlDecode(content)).Replace("\n", "<br/>");
 							newBook.CreateTime = DateTime.Now;
 							newBook.Email = email;
 							newBook.Face = face;

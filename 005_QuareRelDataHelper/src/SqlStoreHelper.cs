@@ -221,13 +221,19 @@ namespace QuareRel.DataHelper {
 
                 connection.Open();
 
-                command = CreateCommand(connection, transaction, commandText, values);
+                try {
+                    command = CreateCommand(connection, transaction, commandText, values);
 
-                using (command) {
-                    // CloseConnection ties the connection's lifetime to the reader, so the caller
-                    // must close or dispose the returned reader or this connection stays open.
-                    // Disposing the command on leaving the using block does not close the reader.
-                    return command.ExecuteReader(CommandBehavior.CloseConnection);
+                    using (command) {
+                        // CloseConnection ties the connection's lifetime to the reader, so the caller
+                        // must close or dispose the returned reader or this connection stays open.
+                        // Disposing the command on leaving the using block does not close the reader.
+                        return command.ExecuteReader(CommandBehavior.CloseConnection);
+                    }
+                } catch {
+                    // No reader took the connection over, so it is closed here.
+                    connection.Close();
+                    throw;
                 }
             } else {
                 command = CreateCommand(connection, transaction, commandText, values);
@@ -629,27 +635,30 @@ namespace QuareRel.DataHelper {
             // procedure's signature only the first time that name is seen. The key is the exact
             // commandText string; names that differ only in case or schema prefix are cached
             // separately.
-            if (parameterDictionary.ContainsKey(commandText)) {
-                SqlParameterCollection sqlParameterColection = parameterDictionary[commandText];
+            // Threads that see a name for the first time at once would both derive and add it.
+            lock (parameterDictionary) {
+                if (parameterDictionary.ContainsKey(commandText)) {
+                    SqlParameterCollection sqlParameterColection = parameterDictionary[commandText];
 
-                foreach (SqlParameter sqlParameter in sqlParameterColection) {
-                    // Each parameter is cloned because an SqlParameter can belong to only one
-                    // parameter collection at a time. Adding a cached instance to a second command
-                    // would throw, and values set on one command would show up on another.
-                    command.Parameters.Add(((ICloneable)sqlParameter).Clone());
+                    foreach (SqlParameter sqlParameter in sqlParameterColection) {
+                        // Each parameter is cloned because an SqlParameter can belong to only one
+                        // parameter collection at a time. Adding a cached instance to a second command
+                        // would throw, and values set on one command would show up on another.
+                        command.Parameters.Add(((ICloneable)sqlParameter).Clone());
+                    }
+                } else {
+                    // DeriveParameters needs the open connection and makes an extra round trip to the
+                    // server. It runs only on the first call for a given commandText.
+                    SqlCommandBuilder.DeriveParameters(command);
+                    // DeriveParameters lists the return value parameter first. Removing it leaves only
+                    // the procedure's declared parameters, in declaration order, which is the order
+                    // the values array is mapped to.
+                    command.Parameters.RemoveAt(0);
+
+                    // The collection of this first command is what later calls clone from. This first
+                    // command keeps using the derived instances themselves rather than copies.
+                    parameterDictionary.Add(commandText, command.Parameters);
                 }
-            } else {
-                // DeriveParameters needs the open connection and makes an extra round trip to the
-                // server. It runs only on the first call for a given commandText.
-                SqlCommandBuilder.DeriveParameters(command);
-                // DeriveParameters lists the return value parameter first. Removing it leaves only
-                // the procedure's declared parameters, in declaration order, which is the order
-                // the values array is mapped to.
-                command.Parameters.RemoveAt(0);
-
-                // The collection of this first command is what later calls clone from. This first
-                // command keeps using the derived instances themselves rather than copies.
-                parameterDictionary.Add(commandText, command.Parameters);
             }
 
             // Values are matched to parameters by position, not by name, so callers must pass them

@@ -141,14 +141,23 @@ namespace QuareRel.DataHelper
                 // passes to the returned reader through CommandBehavior.CloseConnection.
                 connection = new SqlConnection(connectionString);
                 connection.Open();
-                SqlCommand command = CreateCommand(connection, transaction, commandText, values);
-                using (command)
+                try
                 {
-                    // CloseConnection is the only thing that releases the connection opened above.
-                    // The caller must close or dispose the returned reader, or the connection
-                    // stays open. Disposing the command on leaving the using block does not close
-                    // the reader.
-                    return command.ExecuteReader(CommandBehavior.CloseConnection);
+                    SqlCommand command = CreateCommand(connection, transaction, commandText, values);
+                    using (command)
+                    {
+                        // Once a reader is returned, CloseConnection is what releases the connection
+                        // opened above. The caller must close or dispose the returned reader, or the
+                        // connection stays open. Disposing the command on leaving the using block
+                        // does not close the reader.
+                        return command.ExecuteReader(CommandBehavior.CloseConnection);
+                    }
+                }
+                catch
+                {
+                    // No reader took the connection over, so it is closed here.
+                    connection.Close();
+                    throw;
                 }
             }
             SqlCommand command2 = CreateCommand(connection, transaction, commandText, values);

@@ -2,6 +2,7 @@ using System;
 using System.Configuration;
 using System.Data.SqlClient;
 using System.Linq;
+using System.Threading;
 using NgBook.Entities;
 using NgBook.Processes;
 using QuareRel.DataHelper;
@@ -111,6 +112,45 @@ namespace NgBook.Tests
             Assert.Equal(time, b.CreateTime);
             Assert.Equal((byte)1, b.State);
             Assert.False(b.IsOpen);
+        }
+
+        [Fact]
+        public void FirstCallsOfAProcedureFromManyThreadsAllRun()
+        {
+            // "ReplaysSelect" is called nowhere else in this process, so every thread meets it first.
+            var barrier = new Barrier(8);
+            var failures = new System.Collections.Concurrent.ConcurrentBag<Exception>();
+            var threads = Enumerable.Range(0, 8).Select(i => new Thread(() =>
+            {
+                using (var conn = new SqlConnection(Cs))
+                {
+                    conn.Open();
+                    barrier.SignalAndWait();
+                    try
+                    {
+                        SqlStoreHelper.ExecuteReader("ReplaysSelect", conn, 0).Dispose();
+                    }
+                    catch (Exception e)
+                    {
+                        failures.Add(e);
+                    }
+                }
+            })).ToList();
+            threads.ForEach(t => t.Start());
+            threads.ForEach(t => t.Join());
+            Assert.Empty(failures);
+        }
+
+        [Fact]
+        public void FailedReaderClosesTheConnectionItOpened()
+        {
+            // App.config's ConnectionString pools one connection, so a leaked one times the next call out.
+            Assert.ThrowsAny<InvalidOperationException>(() => SqlStoreHelper.ExecuteReader("NoSuchProcedure"));
+            Assert.ThrowsAny<SqlException>(() => SqlTextHelper.ExecuteReader("SELECT * FROM \"NoSuchTable\""));
+            using (SqlDataReader reader = SqlTextHelper.ExecuteReader("SELECT 1"))
+            {
+                Assert.True(reader.Read());
+            }
         }
 
         [Fact]

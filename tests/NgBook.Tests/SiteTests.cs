@@ -97,6 +97,11 @@ namespace NgBook.Tests
 			Assert.True(stored.IsOpen);
 			Assert.Equal("first line<br/>second", stored.Content);
 			Assert.Contains(title, visitor.Get("Index.aspx"));
+
+			// Markup, typed encoded or not, is kept as text.
+			title = Unique("t");
+			Assert.Contains("true,发布留言成功", post("tom", "", title, "&lt;b&gt;x&lt;/b&gt; 1 < 2 & 3"));
+			Assert.Equal("&lt;b&gt;x&lt;/b&gt; 1 &lt; 2 &amp; 3", books.SelectAll().Single(b => b.Title == title).Content);
 		}
 
 		[Fact]

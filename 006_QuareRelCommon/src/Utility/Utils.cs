@@ -26,5 +26,10 @@ namespace QuareRel.Common.Utility
 		{
 			return HttpUtility.HtmlDecode(text);
 		}
+
+		public static string HtmlEncode(string text)
+		{
+			return HttpUtility.HtmlEncode(text);
+		}
 	}
 }
