@@ -1,6 +1,6 @@
 #!/usr/bin/env bash
 # Builds the project and starts the whole site: PostgreSQL with the schema, the SQL Server
-# stand-in, fastcgi-mono-server4 with 002_NgBookWeb at /, and nginx on 127.0.0.1:8080.
+# stand-in, fastcgi-mono-server4 with NgBook.Web at /, and nginx on 127.0.0.1:8080.
 # Pass --reset to start from an empty database.
 set -euo pipefail
 root=$(cd "$(dirname "$0")/.." && pwd)
@@ -16,7 +16,7 @@ for name in fastcgi nginx; do
     while kill -0 "$pid" 2>/dev/null; do sleep 0.2; done
   fi
 done
-nohup fastcgi-mono-server4 /applications=/:"$root/002_NgBookWeb" /socket=tcp:127.0.0.1:9000 \
+nohup fastcgi-mono-server4 /applications=/:"$root/NgBook.Web" /socket=tcp:127.0.0.1:9000 \
   > .run/fastcgi.log 2>&1 &
 echo $! > .run/fastcgi.pid
 nginx -p "$root/" -c conf/nginx.conf
