@@ -15,27 +15,27 @@ namespace QuareRel.DataHelper
     {
         public static void ExecuteNonQuery(string commandText)
         {
-            ExecuteNonQuery(commandText, (System.Data.SqlClient.SqlConnection) null, (System.Data.SqlClient.SqlTransaction) null, (System.Data.SqlClient.SqlParameter[]) null);
+            ExecuteNonQuery(commandText, null, null, null);
         }
 
         public static void ExecuteNonQuery(string commandText, SqlConnection connection)
         {
-            ExecuteNonQuery(commandText, connection, (System.Data.SqlClient.SqlTransaction) null, (System.Data.SqlClient.SqlParameter[]) null);
+            ExecuteNonQuery(commandText, connection, null, null);
         }
 
         public static void ExecuteNonQuery(string commandText, SqlConnection connection, SqlTransaction transaction)
         {
-            ExecuteNonQuery(commandText, connection, transaction, (System.Data.SqlClient.SqlParameter[]) null);
+            ExecuteNonQuery(commandText, connection, transaction, null);
         }
 
         public static void ExecuteNonQuery(string commandText, SqlParameter[] values)
         {
-            ExecuteNonQuery(commandText, (System.Data.SqlClient.SqlConnection) null, (System.Data.SqlClient.SqlTransaction) null, values);
+            ExecuteNonQuery(commandText, null, null, values);
         }
 
         public static void ExecuteNonQuery(string commandText, SqlConnection connection, SqlParameter[] values)
         {
-            ExecuteNonQuery(commandText, connection, (System.Data.SqlClient.SqlTransaction) null, values);
+            ExecuteNonQuery(commandText, connection, null, values);
         }
 
         /// <summary>
@@ -91,27 +91,27 @@ namespace QuareRel.DataHelper
 
         public static SqlDataReader ExecuteReader(string commandText)
         {
-            return ExecuteReader(commandText, (System.Data.SqlClient.SqlConnection) null, (System.Data.SqlClient.SqlTransaction) null, (System.Data.SqlClient.SqlParameter[]) null);
+            return ExecuteReader(commandText, null, null, null);
         }
 
         public static SqlDataReader ExecuteReader(string commandText, SqlConnection connection)
         {
-            return ExecuteReader(commandText, connection, (System.Data.SqlClient.SqlTransaction) null, (System.Data.SqlClient.SqlParameter[]) null);
+            return ExecuteReader(commandText, connection, null, null);
         }
 
         public static SqlDataReader ExecuteReader(string commandText, SqlConnection connection, SqlTransaction transaction)
         {
-            return ExecuteReader(commandText, connection, transaction, (System.Data.SqlClient.SqlParameter[]) null);
+            return ExecuteReader(commandText, connection, transaction, null);
         }
 
         public static SqlDataReader ExecuteReader(string commandText, SqlParameter[] values)
         {
-            return ExecuteReader(commandText, (System.Data.SqlClient.SqlConnection) null, (System.Data.SqlClient.SqlTransaction) null, values);
+            return ExecuteReader(commandText, null, null, values);
         }
 
         public static SqlDataReader ExecuteReader(string commandText, SqlConnection connection, SqlParameter[] values)
         {
-            return ExecuteReader(commandText, connection, (System.Data.SqlClient.SqlTransaction) null, values);
+            return ExecuteReader(commandText, connection, null, values);
         }
 
         /// <summary>
@@ -172,27 +172,27 @@ namespace QuareRel.DataHelper
 
         public static object ExecuteScalar(string commandText)
         {
-            return ExecuteScalar(commandText, (System.Data.SqlClient.SqlConnection) null, (System.Data.SqlClient.SqlTransaction) null, (System.Data.SqlClient.SqlParameter[]) null);
+            return ExecuteScalar(commandText, null, null, null);
         }
 
         public static object ExecuteScalar(string commandText, SqlConnection connection)
         {
-            return ExecuteScalar(commandText, connection, (System.Data.SqlClient.SqlTransaction) null, (System.Data.SqlClient.SqlParameter[]) null);
+            return ExecuteScalar(commandText, connection, null, null);
         }
 
         public static object ExecuteScalar(string commandText, SqlConnection connection, SqlTransaction transaction)
         {
-            return ExecuteScalar(commandText, connection, transaction, (System.Data.SqlClient.SqlParameter[]) null);
+            return ExecuteScalar(commandText, connection, transaction, null);
         }
 
         public static object ExecuteScalar(string commandText, SqlParameter[] values)
         {
-            return ExecuteScalar(commandText, (System.Data.SqlClient.SqlConnection) null, (System.Data.SqlClient.SqlTransaction) null, values);
+            return ExecuteScalar(commandText, null, null, values);
         }
 
         public static object ExecuteScalar(string commandText, SqlConnection connection, SqlParameter[] values)
         {
-            return ExecuteScalar(commandText, connection, (System.Data.SqlClient.SqlTransaction) null, values);
+            return ExecuteScalar(commandText, connection, null, values);
         }
 
         /// <summary>
@@ -237,27 +237,27 @@ namespace QuareRel.DataHelper
 
         public static DataSet ExecuteDataSet(string commandText)
         {
-            return ExecuteDataSet(commandText, (System.Data.SqlClient.SqlConnection) null, (System.Data.SqlClient.SqlTransaction) null, (System.Data.SqlClient.SqlParameter[]) null);
+            return ExecuteDataSet(commandText, null, null, null);
         }
 
         public static DataSet ExecuteDataSet(string commandText, SqlConnection connection)
         {
-            return ExecuteDataSet(commandText, connection, (System.Data.SqlClient.SqlTransaction) null, (System.Data.SqlClient.SqlParameter[]) null);
+            return ExecuteDataSet(commandText, connection, null, null);
         }
 
         public static DataSet ExecuteDataSet(string commandText, SqlConnection connection, SqlTransaction transaction)
         {
-            return ExecuteDataSet(commandText, connection, transaction, (System.Data.SqlClient.SqlParameter[]) null);
+            return ExecuteDataSet(commandText, connection, transaction, null);
         }
 
         public static DataSet ExecuteDataSet(string commandText, SqlParameter[] values)
         {
-            return ExecuteDataSet(commandText, (System.Data.SqlClient.SqlConnection) null, (System.Data.SqlClient.SqlTransaction) null, values);
+            return ExecuteDataSet(commandText, null, null, values);
         }
 
         public static DataSet ExecuteDataSet(string commandText, SqlConnection connection, SqlParameter[] values)
         {
-            return ExecuteDataSet(commandText, connection, (System.Data.SqlClient.SqlTransaction) null, values);
+            return ExecuteDataSet(commandText, connection, null, values);
         }
 
         /// <summary>
@@ -305,27 +305,27 @@ namespace QuareRel.DataHelper
 
         public static DataTable ExecuteDataTable(string commandText)
         {
-            return ExecuteDataTable(commandText, (System.Data.SqlClient.SqlConnection) null, (System.Data.SqlClient.SqlTransaction) null, (System.Data.SqlClient.SqlParameter[]) null);
+            return ExecuteDataTable(commandText, null, null, null);
         }
 
         public static DataTable ExecuteDataTable(string commandText, SqlConnection connection)
         {
-            return ExecuteDataTable(commandText, connection, (System.Data.SqlClient.SqlTransaction) null, (System.Data.SqlClient.SqlParameter[]) null);
+            return ExecuteDataTable(commandText, connection, null, null);
         }
 
         public static DataTable ExecuteDataTable(string commandText, SqlConnection connection, SqlTransaction transaction)
         {
-            return ExecuteDataTable(commandText, connection, transaction, (System.Data.SqlClient.SqlParameter[]) null);
+            return ExecuteDataTable(commandText, connection, transaction, null);
         }
 
         public static DataTable ExecuteDataTable(string commandText, SqlParameter[] values)
         {
-            return ExecuteDataTable(commandText, (System.Data.SqlClient.SqlConnection) null, (System.Data.SqlClient.SqlTransaction) null, values);
+            return ExecuteDataTable(commandText, null, null, values);
         }
 
         public static DataTable ExecuteDataTable(string commandText, SqlConnection connection, SqlParameter[] values)
         {
-            return ExecuteDataTable(commandText, connection, (System.Data.SqlClient.SqlTransaction) null, values);
+            return ExecuteDataTable(commandText, connection, null, values);
         }
 
         public static DataTable ExecuteDataTable(string commandText, SqlConnection connection, SqlTransaction transaction, SqlParameter[] values)
@@ -375,7 +375,7 @@ namespace QuareRel.DataHelper
 
         private static SqlCommand CreateCommand(SqlConnection connection, string commandText)
         {
-            return CreateCommand(connection, (System.Data.SqlClient.SqlTransaction) null, commandText);
+            return CreateCommand(connection, null, commandText);
         }
 
         private static SqlCommand CreateCommand(SqlConnection connection, SqlTransaction transaction, string commandText)
@@ -393,7 +393,7 @@ namespace QuareRel.DataHelper
 
         private static SqlCommand CreateCommand(SqlConnection connection, string commandText, SqlParameter[] values)
         {
-            return CreateCommand(connection, (System.Data.SqlClient.SqlTransaction) null, commandText, values);
+            return CreateCommand(connection, null, commandText, values);
         }
 
         /// <summary>
