@@ -120,7 +120,7 @@ namespace NgBook.Entities
 		/// </summary>
 		public object ObjInsert(string connectionString)
 		{
-		    return ObjInsert(connectionString,(LocalTransaction)null);
+		    return ObjInsert(connectionString,null);
 		}
 
 		/// <summary>
@@ -128,7 +128,7 @@ namespace NgBook.Entities
 		/// </summary>
 		public object ObjInsert(LocalTransaction lt)
 		{
-		    return ObjInsert((string)null,lt);
+		    return ObjInsert(null,lt);
 		}
 
 		/// <summary>
@@ -140,7 +140,7 @@ namespace NgBook.Entities
 			// then runs on its own new connection, outside that transaction. The transaction
 			// branch runs only when the connection string is null and lt is not. When both are
 			// null, the configured "NgBook" entry is used.
-			if(!(connectionString==null) || (lt==null))
+			if(connectionString!=null || lt==null)
 			{
 			   if(connectionString==null)
 			   {
@@ -174,7 +174,7 @@ namespace NgBook.Entities
 		/// </summary>
 		public static object Insert(string connectionString, string userName, string userPassword, string themeForld)
 		{
-		    return Insert(connectionString,(LocalTransaction)null, userName, userPassword, themeForld);
+		    return Insert(connectionString,null, userName, userPassword, themeForld);
 		}
 
 		/// <summary>
@@ -182,7 +182,7 @@ namespace NgBook.Entities
 		/// </summary>
 		public static object Insert(LocalTransaction lt, string userName, string userPassword, string themeForld)
 		{
-		    return Insert((string)null,lt, userName, userPassword, themeForld);
+		    return Insert(null,lt, userName, userPassword, themeForld);
 		}
 
 		/// <summary>
@@ -192,7 +192,7 @@ namespace NgBook.Entities
 		{
 			// Same routing as ObjInsert: a given connection string overrides lt and runs on a
 			// fresh connection.
-			if(!(connectionString==null) || (lt==null))
+			if(connectionString!=null || lt==null)
 			{
 			   if(connectionString==null)
 			   {
@@ -216,7 +216,7 @@ namespace NgBook.Entities
 		/// </summary>
 		public void Update(string connectionString)
 		{
-		    this.Update(connectionString,(LocalTransaction)null);
+		    this.Update(connectionString,null);
 		}
 
 		/// <summary>
@@ -224,7 +224,7 @@ namespace NgBook.Entities
 		/// </summary>
 		public void Update(LocalTransaction lt)
 		{
-		    this.Update((string)null,lt);
+		    this.Update(null,lt);
 		}
 
 		/// <summary>
@@ -234,7 +234,7 @@ namespace NgBook.Entities
 		{
 			// Same routing as ObjInsert: a given connection string overrides lt, so the update
 			// then runs outside the transaction.
-			if(!(connectionString==null) || (lt==null))
+			if(connectionString!=null || lt==null)
 			{
 			   if(connectionString==null)
 			   {
@@ -263,7 +263,7 @@ namespace NgBook.Entities
 		/// </summary>
 		public static void Update(string connectionString,int iD, string userName, string userPassword, string themeForld)
 		{
-		    Update(connectionString,(LocalTransaction)null,iD, userName, userPassword, themeForld);
+		    Update(connectionString,null,iD, userName, userPassword, themeForld);
 		}
 
 		/// <summary>
@@ -271,7 +271,7 @@ namespace NgBook.Entities
 		/// </summary>
 		public static void Update(LocalTransaction lt,int iD, string userName, string userPassword, string themeForld)
 		{
-		    Update((string)null,lt,iD, userName, userPassword, themeForld);
+		    Update(null,lt,iD, userName, userPassword, themeForld);
 		}
 
 		/// <summary>
@@ -280,7 +280,7 @@ namespace NgBook.Entities
 		public static void Update(string connectionString,LocalTransaction lt,int iD, string userName, string userPassword, string themeForld)
 		{
 			// Same routing as ObjInsert; passing both a string and lt ignores lt.
-			if(!(connectionString==null) || (lt==null))
+			if(connectionString!=null || lt==null)
 			{
 			   if(connectionString==null)
 			   {
@@ -303,7 +303,7 @@ namespace NgBook.Entities
 		/// </summary>
 		public static List<Admin> GetListsByProcName(string connectionString, string procName, params object[] values)
 		{
-		    return GetListsByProcName(connectionString,procName,(LocalTransaction)null,values);
+		    return GetListsByProcName(connectionString,procName,null,values);
 		}
 
 		/// <summary>
@@ -311,7 +311,7 @@ namespace NgBook.Entities
 		/// </summary>
 		public static List<Admin> GetListsByProcName(LocalTransaction lt, string procName, params object[] values)
 		{
-		    return GetListsByProcName((string)null,procName,lt,values);
+		    return GetListsByProcName(null,procName,lt,values);
 		}
 
 		/// <summary>
@@ -322,7 +322,7 @@ namespace NgBook.Entities
 			List<Admin> myList = new List<Admin>();
 
 			// Same routing as ObjInsert; the list is filled from whichever branch runs.
-			if(!(connectionString==null) || (lt==null))
+			if(connectionString!=null || lt==null)
 			{
 				if(connectionString==null)
 				{
@@ -367,7 +367,7 @@ namespace NgBook.Entities
 		/// </summary>
 		public static List<Admin> GetListsByProcNameExAttr(string connectionString, string procName, object[] valueAttributes, params object[] values)
 		{
-		    return GetListsByProcNameExAttr(connectionString,procName,(LocalTransaction)null,valueAttributes,values);
+		    return GetListsByProcNameExAttr(connectionString,procName,null,valueAttributes,values);
 		}
 
 		/// <summary>
@@ -375,7 +375,7 @@ namespace NgBook.Entities
 		/// </summary>
 		public static List<Admin> GetListsByProcNameExAttr(LocalTransaction lt, string procName, object[] valueAttributes, params object[] values)
 		{
-		    return GetListsByProcNameExAttr((string)null,procName,lt, valueAttributes, values);
+		    return GetListsByProcNameExAttr(null,procName,lt, valueAttributes, values);
 		}
 
 		/// <summary>
@@ -385,7 +385,7 @@ namespace NgBook.Entities
 		{
 			List<Admin> myList = new List<Admin>();
 			// Same routing as ObjInsert.
-			if(!(connectionString==null) || (lt==null))
+			if(connectionString!=null || lt==null)
 			{
 				if(connectionString==null)
 				{
@@ -427,7 +427,7 @@ namespace NgBook.Entities
 		/// </summary>
 		public static Admin GetOneObjectByProcName(string connectionString, string procName, params object[] values)
 		{
-		    return GetOneObjectByProcName(connectionString,procName,(LocalTransaction)null,values);
+		    return GetOneObjectByProcName(connectionString,procName,null,values);
 		}
 
 		/// <summary>
@@ -435,7 +435,7 @@ namespace NgBook.Entities
 		/// </summary>
 		public static Admin GetOneObjectByProcName(LocalTransaction lt, string procName, params object[] values)
 		{
-		    return GetOneObjectByProcName((string)null,procName,lt,values);
+		    return GetOneObjectByProcName(null,procName,lt,values);
 		}
 
 		/// <summary>
@@ -446,7 +446,7 @@ namespace NgBook.Entities
 			// The whole list is built, then only its first element is returned. No rows gives
 			// null.
 			List<Admin> myList = GetListsByProcName(connectionString,procName,lt,values);
-		   if (!(myList == null || myList.Count <= 0))
+		   if (myList != null && myList.Count > 0)
 			{
 				return myList[0];
 			}
@@ -458,7 +458,7 @@ namespace NgBook.Entities
 		/// </summary>
 		public static Admin GetOneObjectByProcNameExAttr(string connectionString, string procName, object[] valueAttributes, params object[] values)
 		{
-		    return GetOneObjectByProcNameExAttr(connectionString,procName,(LocalTransaction)null,valueAttributes,values);
+		    return GetOneObjectByProcNameExAttr(connectionString,procName,null,valueAttributes,values);
 		}
 
 		/// <summary>
@@ -466,7 +466,7 @@ namespace NgBook.Entities
 		/// </summary>
 		public static Admin GetOneObjectByProcNameExAttr(LocalTransaction lt, string procName, object[] valueAttributes, params object[] values)
 		{
-		    return GetOneObjectByProcNameExAttr((string)null,procName,lt, valueAttributes, values);
+		    return GetOneObjectByProcNameExAttr(null,procName,lt, valueAttributes, values);
 		}
 
 		/// <summary>
@@ -476,7 +476,7 @@ namespace NgBook.Entities
 		{
 			// Same as GetOneObjectByProcName: all rows are mapped and only the first is kept.
 			List<Admin> myList = GetListsByProcNameExAttr(connectionString, procName, lt, valueAttributes ,values);
-		   if (!(myList == null || myList.Count <= 0))
+		   if (myList != null && myList.Count > 0)
 			{
 				return myList[0];
 			}
@@ -488,7 +488,7 @@ namespace NgBook.Entities
 		/// </summary>
 		public static void ExecuteProcNonQuery(string connectionString, string procName, params object[] values)
 		{
-		    ExecuteProcNonQuery(connectionString,procName,(LocalTransaction)null,values);
+		    ExecuteProcNonQuery(connectionString,procName,null,values);
 		}
 
 		/// <summary>
@@ -497,7 +497,7 @@ namespace NgBook.Entities
 		public static void ExecuteProcNonQuery(LocalTransaction lt,string procName, params object[] values)
 		{
 
-		    ExecuteProcNonQuery((string)null,procName,lt,values);
+		    ExecuteProcNonQuery(null,procName,lt,values);
 		}
 
 		/// <summary>
@@ -506,7 +506,7 @@ namespace NgBook.Entities
 		public static void ExecuteProcNonQuery(string connectionString,string procName, LocalTransaction lt, params object[] values)
 		{
 			// Same routing as ObjInsert; the values array is forwarded to the procedure unchanged.
-			if(!(connectionString==null) || (lt==null))
+			if(connectionString!=null || lt==null)
 			{
 				if(connectionString==null)
 				{
@@ -529,7 +529,7 @@ namespace NgBook.Entities
 		/// </summary>
 		public static object ExecuteProcScalar(string connectionString, string procName, params object[] values)
 		{
-		    return ExecuteProcScalar(connectionString, procName,(LocalTransaction)null,values);
+		    return ExecuteProcScalar(connectionString, procName,null,values);
 		}
 
 		/// <summary>
@@ -537,7 +537,7 @@ namespace NgBook.Entities
 		/// </summary>
 		public static object ExecuteProcScalar(LocalTransaction lt,string procName, params object[] values)
 		{
-		    return ExecuteProcScalar((string)null,procName,lt,values);
+		    return ExecuteProcScalar(null,procName,lt,values);
 		}
 
 		/// <summary>
@@ -547,7 +547,7 @@ namespace NgBook.Entities
 		{
 			// Same routing as ObjInsert; the scalar is returned before the using block disposes
 			// the connection.
-			if(!(connectionString==null) || (lt==null))
+			if(connectionString!=null || lt==null)
 			{
 				if(connectionString==null)
 				{
@@ -570,7 +570,7 @@ namespace NgBook.Entities
 		/// </summary>
 		public static Admin Select(string connectionString, int iD)
 		{
-		    return Select(connectionString,(LocalTransaction)null, iD);
+		    return Select(connectionString,null, iD);
 		}
 
 		/// <summary>
@@ -578,7 +578,7 @@ namespace NgBook.Entities
 		/// </summary>
 		public static Admin Select(LocalTransaction lt, int iD)
 		{
-		    return Select((string)null,lt, iD);
+		    return Select(null,lt, iD);
 		}
 
 		/// <summary>
@@ -587,7 +587,7 @@ namespace NgBook.Entities
 		public static Admin Select(string connectionString, LocalTransaction lt, int iD)
 		{
 			// Same routing as ObjInsert.
-			if(!(connectionString==null) || (lt==null))
+			if(connectionString!=null || lt==null)
 			{
 				if(connectionString==null)
 				{
@@ -628,7 +628,7 @@ namespace NgBook.Entities
 		/// </summary>
 		public static List<Admin> GetListsBySqlText(string connectionString, string sqlText, SqlParameter[] values)
 		{
-		    return GetListsBySqlText(connectionString,sqlText,(LocalTransaction)null,values);
+		    return GetListsBySqlText(connectionString,sqlText,null,values);
 		}
 
 		/// <summary>
@@ -636,7 +636,7 @@ namespace NgBook.Entities
 		/// </summary>
 		public static List<Admin> GetListsBySqlText(LocalTransaction lt, string sqlText, SqlParameter[] values)
 		{
-		    return GetListsBySqlText((string)null,sqlText,lt,values);
+		    return GetListsBySqlText(null,sqlText,lt,values);
 		}
 
 		/// <summary>
@@ -648,7 +648,7 @@ namespace NgBook.Entities
 
 			// Same routing as ObjInsert; sqlText runs with the given SqlParameter array, not the
 			// params form.
-			if(!(connectionString==null) || (lt==null))
+			if(connectionString!=null || lt==null)
 			{
 				if(connectionString==null)
 				{
@@ -690,7 +690,7 @@ namespace NgBook.Entities
 		/// </summary>
 		public static List<Admin> GetListsBySqlTextExAttr(string connectionString, string sqlText, object[] valueAttributes, SqlParameter[] values)
 		{
-		    return GetListsBySqlTextExAttr(connectionString,sqlText,(LocalTransaction)null,valueAttributes,values);
+		    return GetListsBySqlTextExAttr(connectionString,sqlText,null,valueAttributes,values);
 		}
 
 		/// <summary>
@@ -698,7 +698,7 @@ namespace NgBook.Entities
 		/// </summary>
 		public static List<Admin> GetListsBySqlTextExAttr(LocalTransaction lt, string sqlText, object[] valueAttributes, SqlParameter[] values)
 		{
-		    return GetListsBySqlTextExAttr((string)null,sqlText,lt, valueAttributes, values);
+		    return GetListsBySqlTextExAttr(null,sqlText,lt, valueAttributes, values);
 		}
 
 		/// <summary>
@@ -708,7 +708,7 @@ namespace NgBook.Entities
 		{
 			List<Admin> myList = new List<Admin>();
 			// Same routing as ObjInsert.
-			if(!(connectionString==null) || (lt==null))
+			if(connectionString!=null || lt==null)
 			{
 				if(connectionString==null)
 				{
@@ -748,7 +748,7 @@ namespace NgBook.Entities
 		/// </summary>
 		public static Admin GetOneObjectBySqlText(string connectionString, string sqlText, SqlParameter[] values)
 		{
-		    return GetOneObjectBySqlText(connectionString,sqlText,(LocalTransaction)null,values);
+		    return GetOneObjectBySqlText(connectionString,sqlText,null,values);
 		}
 
 		/// <summary>
@@ -756,7 +756,7 @@ namespace NgBook.Entities
 		/// </summary>
 		public static Admin GetOneObjectBySqlText(LocalTransaction lt, string sqlText, SqlParameter[] values)
 		{
-		    return GetOneObjectBySqlText((string)null,sqlText,lt,values);
+		    return GetOneObjectBySqlText(null,sqlText,lt,values);
 		}
 
 		/// <summary>
@@ -766,7 +766,7 @@ namespace NgBook.Entities
 		{
 			// All rows are mapped and only the first is returned. No rows gives null.
 			List<Admin> myList = GetListsBySqlText(connectionString,sqlText,lt,values);
-		   if (!(myList == null || myList.Count <= 0))
+		   if (myList != null && myList.Count > 0)
 			{
 				return myList[0];
 			}
@@ -778,7 +778,7 @@ namespace NgBook.Entities
 		/// </summary>
 		public static Admin GetOneObjectBySqlTextExAttr(string connectionString, string sqlText, object[] valueAttributes, SqlParameter[] values)
 		{
-		    return GetOneObjectBySqlTextExAttr(connectionString,sqlText,(LocalTransaction)null,valueAttributes,values);
+		    return GetOneObjectBySqlTextExAttr(connectionString,sqlText,null,valueAttributes,values);
 		}
 
 		/// <summary>
@@ -786,7 +786,7 @@ namespace NgBook.Entities
 		/// </summary>
 		public static Admin GetOneObjectBySqlTextExAttr(LocalTransaction lt, string sqlText, object[] valueAttributes, SqlParameter[] values)
 		{
-		    return GetOneObjectBySqlTextExAttr((string)null,sqlText,lt, valueAttributes, values);
+		    return GetOneObjectBySqlTextExAttr(null,sqlText,lt, valueAttributes, values);
 		}
 
 		/// <summary>
@@ -795,7 +795,7 @@ namespace NgBook.Entities
 		public static Admin GetOneObjectBySqlTextExAttr(string connectionString, string sqlText, LocalTransaction lt, object[] valueAttributes, SqlParameter[] values)
 		{
 			List<Admin> myList = GetListsBySqlTextExAttr(connectionString, sqlText, lt, valueAttributes ,values);
-		   if (!(myList == null || myList.Count <= 0))
+		   if (myList != null && myList.Count > 0)
 			{
 				return myList[0];
 			}
@@ -808,7 +808,7 @@ namespace NgBook.Entities
 		/// </summary>
 		public static void ExecuteSqlTextNonQuery(string connectionString, string sqlText, SqlParameter[] values)
 		{
-		    ExecuteSqlTextNonQuery(connectionString,sqlText,(LocalTransaction)null,values);
+		    ExecuteSqlTextNonQuery(connectionString,sqlText,null,values);
 		}
 
 		/// <summary>
@@ -817,7 +817,7 @@ namespace NgBook.Entities
 		public static void ExecuteSqlTextNonQuery(LocalTransaction lt,string sqlText, SqlParameter[] values)
 		{
 
-		    ExecuteSqlTextNonQuery((string)null,sqlText,lt,values);
+		    ExecuteSqlTextNonQuery(null,sqlText,lt,values);
 		}
 
 		/// <summary>
@@ -826,7 +826,7 @@ namespace NgBook.Entities
 		public static void ExecuteSqlTextNonQuery(string connectionString,string sqlText, LocalTransaction lt, SqlParameter[] values)
 		{
 			// Same routing as ObjInsert.
-			if(!(connectionString==null) || (lt==null))
+			if(connectionString!=null || lt==null)
 			{
 				if(connectionString==null)
 				{
@@ -849,7 +849,7 @@ namespace NgBook.Entities
 		/// </summary>
 		public static object ExecuteSqlTextScalar(string connectionString, string sqlText, SqlParameter[] values)
 		{
-		    return ExecuteSqlTextScalar(connectionString, sqlText,(LocalTransaction)null,values);
+		    return ExecuteSqlTextScalar(connectionString, sqlText,null,values);
 		}
 
 		/// <summary>
@@ -857,7 +857,7 @@ namespace NgBook.Entities
 		/// </summary>
 		public static object ExecuteSqlTextScalar(LocalTransaction lt,string sqlText, SqlParameter[] values)
 		{
-		    return ExecuteSqlTextScalar((string)null,sqlText,lt,values);
+		    return ExecuteSqlTextScalar(null,sqlText,lt,values);
 		}
 
 		/// <summary>
@@ -866,7 +866,7 @@ namespace NgBook.Entities
 		public static object ExecuteSqlTextScalar(string connectionString,string sqlText, LocalTransaction lt, SqlParameter[] values)
 		{
 			// Same routing as ObjInsert; returning inside using still disposes the connection.
-			if(!(connectionString==null) || (lt==null))
+			if(connectionString!=null || lt==null)
 			{
 				if(connectionString==null)
 				{
@@ -889,7 +889,7 @@ namespace NgBook.Entities
 		/// </summary>
 		public void Delete(string connectionString)
 		{
-			this.Delete(connectionString,(LocalTransaction)null);
+			this.Delete(connectionString,null);
 		}
 
 		/// <summary>
@@ -897,7 +897,7 @@ namespace NgBook.Entities
 		/// </summary>
 		public void Delete(LocalTransaction lt)
 		{
-			this.Delete((string)null,lt);
+			this.Delete(null,lt);
 		}
 
 		/// <summary>
@@ -906,7 +906,7 @@ namespace NgBook.Entities
 		public void Delete(string connectionString, LocalTransaction lt)
 		{
 			// Same routing as ObjInsert; a given connection string overrides lt.
-			if(!(connectionString==null) || (lt==null))
+			if(connectionString!=null || lt==null)
 			{
 			   if(connectionString==null)
 			   {
@@ -930,7 +930,7 @@ namespace NgBook.Entities
 		/// </summary>
 		public static void Delete(string connectionString, int iD)
 		{
-			Delete(connectionString,(LocalTransaction)null, iD);
+			Delete(connectionString,null, iD);
 		}
 
 		/// <summary>
@@ -938,7 +938,7 @@ namespace NgBook.Entities
 		/// </summary>
 		public static void Delete(LocalTransaction lt, int iD)
 		{
-			Delete((string)null,lt, iD);
+			Delete(null,lt, iD);
 		}
 
 		/// <summary>
@@ -947,7 +947,7 @@ namespace NgBook.Entities
 		public static void Delete(string connectionString, LocalTransaction lt, int iD)
 		{
 			// Same routing as ObjInsert; only iD is sent.
-			if(!(connectionString==null) || (lt==null))
+			if(connectionString!=null || lt==null)
 			{
 			   if(connectionString==null)
 			   {
@@ -1004,13 +1004,11 @@ namespace NgBook.Entities
 			Admin admin = MakeAdmin(dataReader);
 
 			Type type = admin.GetType();
-			PropertyInfo info;
 
 			// Same matching as MakeAdminByDr with names: exact, case-sensitive, later writes
 			// overwrite earlier ones, and a null entry throws.
-			foreach(PropertyInfo info_Item in type.GetProperties())
+			foreach(PropertyInfo info in type.GetProperties())
 			{
-				info = info_Item;
 				foreach(object obj in objects)
 				{
 					if(info.Name == obj.ToString())
@@ -1066,16 +1064,14 @@ namespace NgBook.Entities
 			Admin admin = MakeAdminByDr(dr);
 
 			Type type = admin.GetType();
-			PropertyInfo info;
 
 			// Each public property (ID, UserName, UserPassword, ThemeForld) whose name equals an
 			// entry's ToString exactly, case included, gets the same-named column copied over what
 			// MakeAdminByDr already set. For example, with { "UserName", "Nick" }, UserName is
 			// read again and "Nick" matches no property, so it is skipped. A null array or a null
 			// entry throws NullReferenceException.
-			foreach(PropertyInfo info_Item in type.GetProperties())
+			foreach(PropertyInfo info in type.GetProperties())
 			{
-				info = info_Item;
 				foreach(object obj in objects)
 				{
 					if(info.Name == obj.ToString())
