@@ -23,7 +23,7 @@ namespace NgBook.Processes
                 return null;
             }
 
-            if (!(admin != null && MD5.EnMD5(password).ToLower() == admin.UserPassword.ToLower()))
+            if (admin == null || MD5.EnMD5(password).ToLower() != admin.UserPassword.ToLower())
             {
                 return null;
             }

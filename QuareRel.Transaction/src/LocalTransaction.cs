@@ -130,7 +130,7 @@ namespace QuareRel.Transaction
 		{
 			// This runs only on explicit disposal of the outermost instance. The finalizer path
 			// and nested instances release nothing.
-			if (!(!disposing || IsNested))
+			if (disposing && !IsNested)
 			{
 				transaction.Dispose();
 				connection.Dispose();
