@@ -18,13 +18,13 @@ namespace NgBook.Web
 
 		protected void Page_Load(object sender, EventArgs e)
 		{
-			string temp = "";
+			string errorInfo = "";
 			string logined = "false";
 			string loginsuccessControl = "none";
 			string loginformControl = "";
 			this.ap = new ApplicationParam(typeof(AdminLogin));
-			string text = Server.MapPath(ap.TemplatePath + modelFile);
-			this.tm = TemplateManager.FromString(Utils.GetFileContentAndAddCache(text));
+			string templateFile = Server.MapPath(ap.TemplatePath + modelFile);
+			this.tm = TemplateManager.FromString(Utils.GetFileContentAndAddCache(templateFile));
 			this.tm.SetValue("appParam", this.ap);
 			if (NGRequest.IsPost())
 			{
@@ -38,13 +38,13 @@ namespace NgBook.Web
 				}
 				else
 				{
-					temp = "你的用户名和密码不符，请再试一次";
+					errorInfo = "你的用户名和密码不符，请再试一次";
 				}
 			}
 			this.tm.SetValue("logined", logined);
 			this.tm.SetValue("showloginsuccess", loginsuccessControl);
 			this.tm.SetValue("showloginform", loginformControl);
-			this.tm.SetValue("errorinfo", temp);
+			this.tm.SetValue("errorinfo", errorInfo);
 			Response.Write(this.tm.Process());
 		}
 	}

@@ -25,7 +25,7 @@ namespace NgBook.Web
 				Response.Redirect("/Index.aspx?op=login", true);
 			}
 			string showerror = "false";
-			string temp = "";
+			string errorContent = "";
 			if (NGRequest.IsPost())
 			{
 				string managerName = NGRequest.GetString("managername");
@@ -49,59 +49,48 @@ namespace NgBook.Web
 								}
 								this.CurrentLoginAdmin.Update(DBConfig.ConnStrForNgBook);
 								showerror = "true";
-								temp = "修改信息成功";
+								errorContent = "修改信息成功";
 							}
 							catch (Exception)
 							{
 								this.CurrentLoginAdmin.UserPassword = oldPassword;
 								this.CurrentLoginAdmin.UserName = oldName;
 								showerror = "true";
-								temp = "发生意外，修改信息失败，请重试";
+								errorContent = "发生意外，修改信息失败，请重试";
 							}
 						}
 						else
 						{
 							showerror = "true";
-							temp = "确认密码和新密码不一致";
+							errorContent = "确认密码和新密码不一致";
 						}
 					}
 					else
 					{
 						showerror = "true";
-						temp = "你的旧密码不正确";
+						errorContent = "你的旧密码不正确";
 					}
 				}
 				else
 				{
 					showerror = "true";
-					temp = "你的登陆名格式不正确";
+					errorContent = "你的登陆名格式不正确";
 				}
 			}
-			string result = "";
 			this.ap = new ApplicationParam(typeof(ChangeInfo));
-			string text = Server.MapPath(ap.TemplatePath + modelFile);
-			this.tm = TemplateManager.FromString(Utils.GetFileContentAndAddCache(text));
+			string templateFile = Server.MapPath(ap.TemplatePath + modelFile);
+			this.tm = TemplateManager.FromString(Utils.GetFileContentAndAddCache(templateFile));
 			this.tm.SetValue("showerror", showerror);
-			this.tm.SetValue("errorcontent", temp);
+			this.tm.SetValue("errorcontent", errorContent);
 			this.tm.SetValue("appParam", this.ap);
 			this.tm.SetValue("currentAdmin", this.CurrentLoginAdmin);
-			result = this.tm.Process();
-			Response.Write(result);
+			Response.Write(this.tm.Process());
 		}
 		private bool IsManagerName(string source)
 		{
 			Regex regex = new Regex("^[a-zA-Z]{5,20}$");
 			Match match = regex.Match(source);
-			bool result;
-			if (match.Success)
-			{
-				result = true;
-			}
-			else
-			{
-				result = false;
-			}
-			return result;
+			return match.Success;
 		}
 	}
 }

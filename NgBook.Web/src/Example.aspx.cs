@@ -28,20 +28,18 @@ namespace NgBook.Web
 		protected void Page_Load(object sender, EventArgs e)
 		{
 			this.ap = new ApplicationParam(typeof(Example));
-			string text = Server.MapPath(ap.TemplatePath + modelFile);
-			this.tm = TemplateManager.FromString(Utils.GetFileContentAndAddCache(text));
+			string templateFile = Server.MapPath(ap.TemplatePath + modelFile);
+			this.tm = TemplateManager.FromString(Utils.GetFileContentAndAddCache(templateFile));
 			Admin admin = new Admin();
 			admin.ThemeForld = "0";
 			admin.UserName = "ngadmin";
 			admin.UserPassword = MD5.EnMD5(this.adminPassword);
-			Exception ex;
 			try
 			{
 				admin.ID = Convert.ToInt32(this.adminProcess.Insert(admin));
 			}
-			catch (Exception ex2)
+			catch (Exception ex)
 			{
-				ex = ex2;
 				admin.ID = 0;
 				this.tm.SetValue("operMess1", "插入失败" + ex.Message);
 				ApplicationLog.WriteLine(ex.Message);
@@ -55,9 +53,8 @@ namespace NgBook.Web
 			{
 				id = Convert.ToInt32(this.adminProcess.Insert("ngadmin", MD5.EnMD5(this.adminPassword), "0"));
 			}
-			catch (Exception ex3)
+			catch (Exception ex)
 			{
-				ex = ex3;
 				ApplicationLog.WriteLine(ex.Message);
 				this.tm.SetValue("operMess2", "插入失败" + ex.Message);
 			}
@@ -72,9 +69,8 @@ namespace NgBook.Web
 				this.bookProcess.Insert(tran, "gg", "12121212", "122121", "221121", "121212", "121221", "ddd", DateTime.Now, 1, false);
 				tran.Commit();
 			}
-			catch (Exception ex4)
+			catch (Exception ex)
 			{
-				ex = ex4;
 				tran.Rollback();
 				ApplicationLog.WriteLine(ex.Message);
 			}
@@ -89,9 +85,8 @@ namespace NgBook.Web
 				this.bookProcess.Insert(tran, "gg", "12121212", "122121", "221121", "121212", "ddd", "121221", DateTime.Now, 1, false);
 				throw new Exception("添加了一个错误");
 			}
-			catch (Exception ex5)
+			catch (Exception ex)
 			{
-				ex = ex5;
 				tran.Rollback();
 				ApplicationLog.WriteLine(ex.Message);
 			}
@@ -104,9 +99,8 @@ namespace NgBook.Web
 			{
 				admins = this.adminProcess.SelectAll();
 			}
-			catch (Exception ex6)
+			catch (Exception ex)
 			{
-				ex = ex6;
 				ApplicationLog.WriteLine(ex.Message);
 			}
 			List<Book> books = null;
@@ -114,9 +108,8 @@ namespace NgBook.Web
 			{
 				books = this.bookProcess.SelectAll();
 			}
-			catch (Exception ex7)
+			catch (Exception ex)
 			{
-				ex = ex7;
 				ApplicationLog.WriteLine(ex.Message);
 			}
 			this.tm.SetValue("appParam", this.ap);

@@ -20,7 +20,7 @@ namespace NgBook.Web
 			TemplateManager tm = TemplateManager.FromString(Utils.GetFileContentAndAddCache(Server.MapPath(ap.TemplatePath + "Error.html")));
 			tm.SetValue("appParam", ap);
 			tm.SetValue("detailErrorInfo", System.Web.HttpUtility.HtmlEncode(httpContext.Server.GetLastError().ToString()));
-			httpContext.Response.Write(tm.Process().ToString());
+			httpContext.Response.Write(tm.Process());
 			httpContext.Response.End();
 		}
 		protected void Application_End(object sender, EventArgs e)

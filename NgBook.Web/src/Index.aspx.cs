@@ -36,9 +36,9 @@ namespace NgBook.Web
 				this.BooksMustCheck = 0;
 			}
 			this.ap = new ApplicationParam(typeof(Index));
-			string text = Server.MapPath(ap.TemplatePath + modelFile);
+			string templateFile = Server.MapPath(ap.TemplatePath + modelFile);
 
-			this.tm = TemplateManager.FromString(Utils.GetFileContentAndAddCache(text));
+			this.tm = TemplateManager.FromString(Utils.GetFileContentAndAddCache(templateFile));
 			List<Book> books = this.bp.GetBooks(currentPageIndex + 1, this.pageSize, this.BooksMustCheck);
 			this.tm.SetValue("appParam", this.ap);
 			this.tm.SetValue("books", books);

@@ -12,32 +12,13 @@ namespace NgBook.Web
 
 		public bool CheckAdminLogin()
 		{
-			bool result;
-			if (this.CurrentLoginAdmin != null)
-			{
-				result = true;
-
-			}
-			else
-			{
-				result = false;
-			}
-			return result;
+			return this.CurrentLoginAdmin != null;
 		}
 		public Admin CurrentLoginAdmin
 		{
 			get
 			{
-				Admin result;
-				if (this.Session["loginuser"] != null)
-				{
-					result = (Admin)this.Session["loginuser"];
-				}
-				else
-				{
-					result = null;
-				}
-				return result;
+				return (Admin)this.Session["loginuser"];
 			}
 		}
 	}

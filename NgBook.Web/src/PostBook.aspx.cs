@@ -24,9 +24,9 @@ namespace NgBook.Web
 		protected void Page_Load(object sender, EventArgs e)
 		{
 			this.ap = new ApplicationParam(typeof(PostBook));
-			string text = Server.MapPath(ap.TemplatePath + modelFile);
-			this.tm = TemplateManager.FromString(Utils.GetFileContentAndAddCache(text));
-			string temp = "";
+			string templateFile = Server.MapPath(ap.TemplatePath + modelFile);
+			this.tm = TemplateManager.FromString(Utils.GetFileContentAndAddCache(templateFile));
+			string resultInfo = "";
 			if (NGRequest.IsPost())
 			{
 				string title = NGRequest.GetFormString("title");
@@ -35,26 +35,17 @@ namespace NgBook.Web
 				string userphoto = NGRequest.GetFormString("pic");
 				string name = NGRequest.GetFormString("username");
 				string email = NGRequest.GetFormString("email");
-				temp = this.Post(title, content, face, userphoto, name, email);
+				resultInfo = this.Post(title, content, face, userphoto, name, email);
 			}
 			this.tm.SetValue("appParam", this.ap);
-			this.tm.SetValue("resultinfo", temp);
+			this.tm.SetValue("resultinfo", resultInfo);
 			Response.Write(this.tm.Process());
 		}
 		private bool IsEmail(string source)
 		{
 			Regex regex = new Regex("^[\\w-]+(\\.[\\w-]+)*@[\\w-]+(\\.[\\w-]+)+$");
 			Match match = regex.Match(source);
-			bool result;
-			if (match.Success)
-			{
-				result = true;
-			}
-			else
-			{
-				result = false;
-			}
-			return result;
+			return match.Success;
 		}
 		public string Post(string title, string content, string face, string userphoto, string name, string email)
 		{
@@ -65,7 +56,7 @@ namespace NgBook.Web
 			}
 			else
 			{
-				if (!(email.Trim() == "") && !this.IsEmail(email.Trim()))
+				if (email.Trim() != "" && !this.IsEmail(email.Trim()))
 				{
 					message = "false,您的邮箱格式不正确";
 				}

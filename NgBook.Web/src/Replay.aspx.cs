@@ -27,8 +27,8 @@ namespace NgBook.Web
 				Response.End();
 			}
 			int bookid = NGRequest.GetInt("bid", 0);
-			string text = Server.MapPath(ap.TemplatePath + modelFile);
-			this.tm = TemplateManager.FromString(Utils.GetFileContentAndAddCache(text));
+			string templateFile = Server.MapPath(ap.TemplatePath + modelFile);
+			this.tm = TemplateManager.FromString(Utils.GetFileContentAndAddCache(templateFile));
 			this.tm.SetValue("appParam", this.ap);
 			this.tm.SetValue("bookID", bookid);
 			Response.Write(this.tm.Process());
