@@ -60,7 +60,7 @@ namespace NgBook.Web
 			else
 			{
 				message = string.Empty;
-				using (LocalTransaction tran = new LocalTransaction("NgBook")) { 
+				using (LocalTransaction tran = new LocalTransaction(DBConfig.ConnNameForNgBook)) { 
 				try
 				{
 					this.bp.Delete(tran, bookID);
